@@ -79,9 +79,8 @@ public class HammerTests
         hideHammerModel.Value = false;
         Assert.Null(Hammer.renderingHammer);
         Assert.Empty(Shown());
-        hammerObject = null;
         Battle("Part1_Sanctum");
-        Assert.Null(hammerObject);
+        Assert.False(hammerObject);
     }
 
     [Fact]
