@@ -74,13 +74,14 @@ public class CardSlot : MainInputInteractable
 public class PlayableCard : MonoBehaviour
 {
     public int Health;
+    public CardSlot Slot;
 
     public IEnumerator TakeDamage(int damage, PlayableCard attacker)
     {
         Health -= damage;
         if (Health <= 0)
         {
-            transform.parent.GetComponentInChildren<CardSlot>().Card = null;
+            Slot.Card = null;
             Destroy(gameObject);
         }
         yield break;
@@ -97,7 +98,7 @@ public class BoardManager : MonoBehaviour
     {
         PlayableCard card = new GameObject(name).AddComponent<PlayableCard>();
         card.Health = health;
-        card.transform.parent = slot.transform;
+        card.Slot = slot;
         slot.Card = card;
         foreach (Type appearance in appearances)
         {
