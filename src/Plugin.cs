@@ -73,7 +73,7 @@ namespace HammerMod
                     0,
                     45
                 );
-                transform.transform.position = new Vector3(-2.937f, 6.093f, -3.047f);
+                transform.position = new Vector3(-2.937f, 6.093f, -3.047f);
                 collider = gameObject.AddComponent<BoxCollider>();
                 collider.center = new Vector3(0, 0, 0.52f);
                 collider.size = new Vector3(0.5f, 0.5f, 2.75f);
