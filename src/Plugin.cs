@@ -239,9 +239,9 @@ namespace HammerMod
             }
         }
 
-        public static BepInEx.Configuration.ConfigEntry<bool> hammerDialogCompleted;
+        public static ConfigEntry<bool> hammerDialogCompleted;
 
-        public static BepInEx.Configuration.ConfigEntry<bool> hideHammerModel;
+        public static ConfigEntry<bool> hideHammerModel;
         public static GameObject hammerObject;
     }
 }
